@@ -11,7 +11,7 @@ namespace EvreTix.Promotion.BLL
 
         public bool Update(M_PromotionConfig m_PromotionConfig)
         {
-            xmlDocument.Load(Server.MapPath("\\manage\\Shop\\profile\\promotionConfig.xml"));
+            xmlDocument.Load(Server.MapPath("/manage/Shop/profile/promotionConfig.xml"));
             foreach (XmlNode xmlNode in xmlDocument.ChildNodes)
             {
                 if (xmlNode.Name == "Promotion")
@@ -115,13 +115,13 @@ namespace EvreTix.Promotion.BLL
                     }
                 }
             }
-            xmlDocument.Save(Server.MapPath("\\manage\\Shop\\profile\\promotionConfig.xml"));
+            xmlDocument.Save(Server.MapPath("/manage/Shop/profile/promotionConfig.xml"));
             return true;
 
         }
         public M_PromotionConfig Get()
         {
-            xmlDocument.Load(Server.MapPath("\\manage\\Shop\\profile\\promotionConfig.xml"));
+            xmlDocument.Load(Server.MapPath("/manage/Shop/profile/promotionConfig.xml"));
             foreach (XmlNode xmlNode in xmlDocument.ChildNodes)
             {
                 if (xmlNode.Name == "Promotion")
@@ -224,7 +224,7 @@ namespace EvreTix.Promotion.BLL
                     }
                 }
             }
-            xmlDocument.Save(Server.MapPath("\\manage\\Shop\\profile\\promotionConfig.xml"));
+            xmlDocument.Save(Server.MapPath("/manage/Shop/profile/promotionConfig.xml"));
             return m_PromotionConfig;
         }
     }
