@@ -50,7 +50,7 @@ namespace EvreTix.Promotion.Tests
 
     public class PromotionTests : IClassFixture<Site>
     {
-        private static readonly string[] Layers = { "IsSale=True", "IsClick=True", "IsGuide=True", "SLayerNum=2", "SLayer_1=2", "SLayer_2=10", "SLayer_3=5", "CLayerNum=2", "CLayer_1=1", "CLayer_2=1", "CLayer_3=0.5", "GuideMoney=2" };
+        private static readonly string[] Layers = { "IsSale=True", "IsClick=True", "IsGuide=True", "SLayerNum=3", "SLayer_1=2", "SLayer_2=10", "SLayer_3=5", "CLayerNum=3", "CLayer_1=1", "CLayer_2=1", "CLayer_3=0.5", "GuideMoney=2" };
         private readonly Site site;
 
         public PromotionTests(Site site)
@@ -128,19 +128,19 @@ namespace EvreTix.Promotion.Tests
         public void CommissionPaysEachLayerOnce()
         {
             Assert.Equal("True", site.Post(Layers));
-            // sale 50 x 2% + 100 x 10%, click 1 x 1 + 2 x 1, guide 1 x 2
-            Assert.Equal("11,3,2", site.Get("commission&userid=1")[0]);
+            // each layer once: sale 50 x 2% + 100 x 10% + 200 x 5%, click 1 x 1 + 2 x 1 + 3 x 0.5, guide 1 x 2
+            Assert.Equal("21,4.5,2", site.Get("commission&userid=1")[0]);
         }
 
         [Fact]
         public void CommissionPartIsZeroWhenItsSwitchIsOff()
         {
             site.Post(Layers.Append("IsSale=False").ToArray());
-            Assert.Equal("0,3,2", site.Get("commission&userid=1")[0]);
+            Assert.Equal("0,4.5,2", site.Get("commission&userid=1")[0]);
             site.Post(Layers.Append("IsClick=False").ToArray());
-            Assert.Equal("11,0,2", site.Get("commission&userid=1")[0]);
+            Assert.Equal("21,0,2", site.Get("commission&userid=1")[0]);
             site.Post(Layers.Append("IsGuide=False").ToArray());
-            Assert.Equal("11,3,0", site.Get("commission&userid=1")[0]);
+            Assert.Equal("21,4.5,0", site.Get("commission&userid=1")[0]);
         }
 
         [Fact]

@@ -96,6 +96,7 @@ namespace EvreTix.Promotion.BLL
             double li = 0;
             for (int i = 0; i < SLayerNum; i++)
             {
+                useridList = "";
                 if (i == 0)
                 {
                     DataTable orderInfo = Sdor.CpsClick(userid);
@@ -164,6 +165,7 @@ namespace EvreTix.Promotion.BLL
             double ti = 0;
             for (int i = 0; i < SLayerNum; i++)
             {
+                useridList = "";
                 if (i == 0)
                 {
 
