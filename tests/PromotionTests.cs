@@ -119,8 +119,9 @@ namespace EvreTix.Promotion.Tests
         public void LookUpsOfAMember()
         {
             Assert.Equal(new[] { "userid", "2" }, site.Get("downline&userid=1"));
-            Assert.Equal("100\t1", site.Get("orders&userid=2").Single(line => line.StartsWith("100")));
-            Assert.Equal(2, site.Get("orders&userid=2").Length);
+            string[] orders = site.Get("orders&userid=2");
+            Assert.Equal(2, orders.Length);
+            Assert.Equal("100\t1", orders[1]);
             Assert.Equal("3", site.Get("clicks&userid=3")[1]);
         }
 

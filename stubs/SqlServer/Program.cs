@@ -80,19 +80,12 @@ static class Program
     {
         MemoryStream message = new MemoryStream();
         byte[] header = new byte[8];
+        type = 0;
         do
         {
-            if (!Fill(stream, header))
-            {
-                type = 0;
-                return null;
-            }
+            if (!Fill(stream, header)) return null;
             byte[] payload = new byte[(header[2] << 8 | header[3]) - 8];
-            if (!Fill(stream, payload))
-            {
-                type = 0;
-                return null;
-            }
+            if (!Fill(stream, payload)) return null;
             message.Write(payload, 0, payload.Length);
         } while ((header[1] & 1) == 0);
         type = header[0];
