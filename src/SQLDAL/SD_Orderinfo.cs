@@ -21,7 +21,7 @@ namespace EvreTix.Promotion.SQLDAL
         public DataTable LmUserList(int showNum, int PageNum)
         {
             string strSql = "select top " + showNum + " Zl_u.username,Zl_u.userid,Zl_u.regtime,(select username from zl_user Zl_b where Zl_u.parentuserid=Zl_b.userid) tjr,case when parentuserid is null or parentuserid='' then '0' else parentuserid end parentuserid from zl_user Zl_u";
-            strSql += " where userid not in(select top " + (PageNum - 1) * showNum + " userid from zl_user)";
+            strSql += " where userid not in(select top " + (PageNum - 1) * showNum + " userid from zl_user order by userid) order by userid";
             return SqlHelper.ExecuteTable(CommandType.Text, strSql);
 
         }
