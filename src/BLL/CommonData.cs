@@ -24,28 +24,28 @@ namespace EvreTix.Promotion.BLL
 
         M_PromotionConfig m_PromotionConfig = new M_PromotionConfig();
         B_PromotionConfig b_PromotionConfig = new B_PromotionConfig();
-        SD_Orderinfo Sdor = new SD_Orderinfo();
+        SD_Orderinfo sd_Orderinfo = new SD_Orderinfo();
 
         public DataTable LmUserList(int showNum, int PageNum)
         {
-            return Sdor.LmUserList(showNum, PageNum);
+            return sd_Orderinfo.LmUserList(showNum, PageNum);
         }
         // 计算总共有多少笔数据
         public static int CountLmUserList()
         {
             return SD_Orderinfo.CountLmUserList();
         }
-        public DataTable UseridList(string userid)
+        public DataTable UseridList(string where)
         {
-            return Sdor.UseridList(userid);
+            return sd_Orderinfo.UseridList(where);
         }
-        public DataTable OrderInfoList(string where)
+        public DataTable OrderInfoList(string useridList)
         {
-            return Sdor.OrderInfoList(where);
+            return sd_Orderinfo.OrderInfoList(useridList);
         }
-        public DataTable CpsClick(string where)
+        public DataTable CpsClick(string useridList)
         {
-            return Sdor.CpsClick(where);
+            return sd_Orderinfo.CpsClick(useridList);
         }
         public string GetLi(string userid)
         {
@@ -99,7 +99,7 @@ namespace EvreTix.Promotion.BLL
                 useridList = "";
                 if (i == 0)
                 {
-                    DataTable orderInfo = Sdor.CpsClick(userid);
+                    DataTable orderInfo = sd_Orderinfo.CpsClick(userid);
                     if (orderInfo != null)
                     {
                         for (int j = 0; j < orderInfo.Rows.Count; j++)
@@ -110,14 +110,14 @@ namespace EvreTix.Promotion.BLL
                 }
                 else if (i == 1)
                 {
-                    DataTable idList = Sdor.UseridList(where);
+                    DataTable idList = sd_Orderinfo.UseridList(where);
                     if (idList != null)
                     {
                         for (int j = 0; j < idList.Rows.Count; j++)
                             useridList += idList.Rows[j]["userid"] + ",";
                         if (idList.Rows.Count > 0)
                         {
-                            DataTable orderInfo = Sdor.CpsClick(useridList.TrimEnd(','));
+                            DataTable orderInfo = sd_Orderinfo.CpsClick(useridList.TrimEnd(','));
 
                             for (int j = 0; j < orderInfo.Rows.Count; j++)
                             {
@@ -130,14 +130,14 @@ namespace EvreTix.Promotion.BLL
                 else
                 {
                     where = where.Replace("parentuserid=" + userid, "parentuserid in(select userid from zl_user where parentuserid=" + userid + ")");
-                    DataTable idList = Sdor.UseridList(where);
+                    DataTable idList = sd_Orderinfo.UseridList(where);
                     if (idList != null)
                     {
                         for (int j = 0; j < idList.Rows.Count; j++)
                             useridList += idList.Rows[j]["userid"] + ",";
                         if (idList.Rows.Count > 0)
                         {
-                            DataTable orderInfo = Sdor.CpsClick(useridList.TrimEnd(','));
+                            DataTable orderInfo = sd_Orderinfo.CpsClick(useridList.TrimEnd(','));
 
                             for (int j = 0; j < orderInfo.Rows.Count; j++)
                             {
@@ -169,7 +169,7 @@ namespace EvreTix.Promotion.BLL
                 if (i == 0)
                 {
 
-                    DataTable orderInfo = Sdor.OrderInfoList(userid);
+                    DataTable orderInfo = sd_Orderinfo.OrderInfoList(userid);
                     if (orderInfo != null)
                     {
                         for (int j = 0; j < orderInfo.Rows.Count; j++)
@@ -180,14 +180,14 @@ namespace EvreTix.Promotion.BLL
                 }
                 else if (i == 1)
                 {
-                    DataTable idList = Sdor.UseridList(where);
+                    DataTable idList = sd_Orderinfo.UseridList(where);
                     if (idList != null)
                     {
                         for (int j = 0; j < idList.Rows.Count; j++)
                             useridList += idList.Rows[j]["userid"] + ",";
                         if (idList.Rows.Count > 0)
                         {
-                            DataTable orderInfo = Sdor.OrderInfoList(useridList.TrimEnd(','));
+                            DataTable orderInfo = sd_Orderinfo.OrderInfoList(useridList.TrimEnd(','));
 
                             for (int j = 0; j < orderInfo.Rows.Count; j++)
                             {
@@ -200,14 +200,14 @@ namespace EvreTix.Promotion.BLL
                 else
                 {
                     where = where.Replace("parentuserid=" + userid, "parentuserid in(select userid from zl_user where parentuserid=" + userid + ")");
-                    DataTable idList = Sdor.UseridList(where);
+                    DataTable idList = sd_Orderinfo.UseridList(where);
                     if (idList != null)
                     {
                         for (int j = 0; j < idList.Rows.Count; j++)
                             useridList += idList.Rows[j]["userid"] + ",";
                         if (idList.Rows.Count > 0)
                         {
-                            DataTable orderInfo = Sdor.OrderInfoList(useridList.TrimEnd(','));
+                            DataTable orderInfo = sd_Orderinfo.OrderInfoList(useridList.TrimEnd(','));
 
                             for (int j = 0; j < orderInfo.Rows.Count; j++)
                             {
@@ -221,11 +221,11 @@ namespace EvreTix.Promotion.BLL
         }
         public string GetGuide(string userid)
         {
-            return (Sdor.CountParentID(userid) * (m_PromotionConfig.GuideMoney)).ToString();
+            return (sd_Orderinfo.CountParentID(userid) * (m_PromotionConfig.GuideMoney)).ToString();
         }
         public DataTable UserList()
         {
-            return Sdor.UserList();
+            return sd_Orderinfo.UserList();
         }
     }
 }

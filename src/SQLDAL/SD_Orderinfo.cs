@@ -36,15 +36,15 @@ namespace EvreTix.Promotion.SQLDAL
             return SqlHelper.ExecuteTable(CommandType.Text, strSql);
 
         }
-        public DataTable OrderInfoList(string where)
+        public DataTable OrderInfoList(string useridList)
         {
-            string strSql = "select ordersamount,promoter  from ZL_orderinfo where settle=1 and userid in(" + where + ")";
+            string strSql = "select ordersamount,promoter  from ZL_orderinfo where settle=1 and userid in(" + useridList + ")";
             return SqlHelper.ExecuteTable(CommandType.Text, strSql);
 
         }
-        public DataTable CpsClick(string where)
+        public DataTable CpsClick(string useridList)
         {
-            string strSql = "select count(*) cNum from ZL_CpsClick where userid in(" + where + ")";
+            string strSql = "select count(*) cNum from ZL_CpsClick where userid in(" + useridList + ")";
             return SqlHelper.ExecuteTable(CommandType.Text, strSql);
 
         }
