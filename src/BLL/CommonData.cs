@@ -84,8 +84,8 @@ namespace EvreTix.Promotion.BLL
         public string GetClick(string userid)
         {
             userid = DataConverter.CLng(userid).ToString();
-            int SLayerNum = m_PromotionConfig.CLayerNum;
-            double[] SLayerProfit ={
+            int CLayerNum = m_PromotionConfig.CLayerNum;
+            double[] CLayerProfit ={
                                           m_PromotionConfig.CLayer_1,m_PromotionConfig.CLayer_2,m_PromotionConfig.CLayer_3,
                                           m_PromotionConfig.CLayer_4,m_PromotionConfig.CLayer_5,m_PromotionConfig.CLayer_6,
                                           m_PromotionConfig.CLayer_7,m_PromotionConfig.CLayer_8,m_PromotionConfig.CLayer_9,
@@ -94,17 +94,17 @@ namespace EvreTix.Promotion.BLL
             string where = "parentuserid=" + userid;
             string useridList = "";
             double li = 0;
-            for (int i = 0; i < SLayerNum; i++)
+            for (int i = 0; i < CLayerNum; i++)
             {
                 useridList = "";
                 if (i == 0)
                 {
-                    DataTable orderInfo = sd_Orderinfo.CpsClick(userid);
-                    if (orderInfo != null)
+                    DataTable clickInfo = sd_Orderinfo.CpsClick(userid);
+                    if (clickInfo != null)
                     {
-                        for (int j = 0; j < orderInfo.Rows.Count; j++)
+                        for (int j = 0; j < clickInfo.Rows.Count; j++)
                         {
-                            li = li + Convert.ToDouble(Convert.ToDouble(orderInfo.Rows[j]["cNum"]) * SLayerProfit[i]);
+                            li = li + Convert.ToDouble(Convert.ToDouble(clickInfo.Rows[j]["cNum"]) * CLayerProfit[i]);
                         }
                     }
                 }
@@ -117,11 +117,11 @@ namespace EvreTix.Promotion.BLL
                             useridList += idList.Rows[j]["userid"] + ",";
                         if (idList.Rows.Count > 0)
                         {
-                            DataTable orderInfo = sd_Orderinfo.CpsClick(useridList.TrimEnd(','));
+                            DataTable clickInfo = sd_Orderinfo.CpsClick(useridList.TrimEnd(','));
 
-                            for (int j = 0; j < orderInfo.Rows.Count; j++)
+                            for (int j = 0; j < clickInfo.Rows.Count; j++)
                             {
-                                li = li + Convert.ToDouble(Convert.ToDouble(orderInfo.Rows[j]["cNum"]) * SLayerProfit[i]);
+                                li = li + Convert.ToDouble(Convert.ToDouble(clickInfo.Rows[j]["cNum"]) * CLayerProfit[i]);
                             }
                         }
                     }
@@ -137,11 +137,11 @@ namespace EvreTix.Promotion.BLL
                             useridList += idList.Rows[j]["userid"] + ",";
                         if (idList.Rows.Count > 0)
                         {
-                            DataTable orderInfo = sd_Orderinfo.CpsClick(useridList.TrimEnd(','));
+                            DataTable clickInfo = sd_Orderinfo.CpsClick(useridList.TrimEnd(','));
 
-                            for (int j = 0; j < orderInfo.Rows.Count; j++)
+                            for (int j = 0; j < clickInfo.Rows.Count; j++)
                             {
-                                li = li + Convert.ToDouble(Convert.ToDouble(orderInfo.Rows[j]["cNum"]) * SLayerProfit[i]);
+                                li = li + Convert.ToDouble(Convert.ToDouble(clickInfo.Rows[j]["cNum"]) * CLayerProfit[i]);
                             }
                         }
                     }
