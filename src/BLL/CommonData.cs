@@ -104,7 +104,7 @@ namespace EvreTix.Promotion.BLL
                     {
                         for (int j = 0; j < clickInfo.Rows.Count; j++)
                         {
-                            li = li + Convert.ToDouble(Convert.ToDouble(clickInfo.Rows[j]["cNum"]) * CLayerProfit[i]);
+                            li = li + Convert.ToDouble(clickInfo.Rows[j]["cNum"]) * CLayerProfit[i];
                         }
                     }
                 }
@@ -121,7 +121,7 @@ namespace EvreTix.Promotion.BLL
 
                             for (int j = 0; j < clickInfo.Rows.Count; j++)
                             {
-                                li = li + Convert.ToDouble(Convert.ToDouble(clickInfo.Rows[j]["cNum"]) * CLayerProfit[i]);
+                                li = li + Convert.ToDouble(clickInfo.Rows[j]["cNum"]) * CLayerProfit[i];
                             }
                         }
                     }
@@ -141,7 +141,7 @@ namespace EvreTix.Promotion.BLL
 
                             for (int j = 0; j < clickInfo.Rows.Count; j++)
                             {
-                                li = li + Convert.ToDouble(Convert.ToDouble(clickInfo.Rows[j]["cNum"]) * CLayerProfit[i]);
+                                li = li + Convert.ToDouble(clickInfo.Rows[j]["cNum"]) * CLayerProfit[i];
                             }
                         }
                     }
@@ -174,7 +174,7 @@ namespace EvreTix.Promotion.BLL
                     {
                         for (int j = 0; j < orderInfo.Rows.Count; j++)
                         {
-                            ti = ti + Convert.ToDouble(Convert.ToDouble(orderInfo.Rows[j]["ordersamount"]) * SLayerProfit[i] / 100);
+                            ti = ti + Convert.ToDouble(orderInfo.Rows[j]["ordersamount"]) * SLayerProfit[i] / 100;
                         }
                     }
                 }
@@ -191,7 +191,7 @@ namespace EvreTix.Promotion.BLL
 
                             for (int j = 0; j < orderInfo.Rows.Count; j++)
                             {
-                                ti = ti + Convert.ToDouble(Convert.ToDouble(orderInfo.Rows[j]["ordersamount"]) * SLayerProfit[i] / 100);
+                                ti = ti + Convert.ToDouble(orderInfo.Rows[j]["ordersamount"]) * SLayerProfit[i] / 100;
                             }
                         }
                     }
@@ -211,7 +211,7 @@ namespace EvreTix.Promotion.BLL
 
                             for (int j = 0; j < orderInfo.Rows.Count; j++)
                             {
-                                ti = ti + Convert.ToDouble(Convert.ToDouble(orderInfo.Rows[j]["ordersamount"]) * SLayerProfit[i] / 100);
+                                ti = ti + Convert.ToDouble(orderInfo.Rows[j]["ordersamount"]) * SLayerProfit[i] / 100;
                             }
                         }
                     }
