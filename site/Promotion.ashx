@@ -1,5 +1,5 @@
 <%@ WebHandler Language="C#" Class="Promotion" %>
-// The site's start: one handler that runs the module's jobs; plain text out, a table as tab-separated lines.
+// The site's start: one handler that runs the module's actions; plain text out, a table as tab-separated lines.
 using System;
 using System.Data;
 using System.Reflection;
